@@ -1,0 +1,9 @@
+namespace BRAVANIA.Core.Abstractions;
+
+public enum DialogButtons
+{
+    Ok,
+    OkCancel,
+    YesNo,
+    YesNoCancel,
+}

@@ -1,0 +1,10 @@
+namespace BRAVANIA.Core.Abstractions;
+
+public enum DialogIcon
+{
+    None,
+    Information,
+    Warning,
+    Error,
+    Question,
+}

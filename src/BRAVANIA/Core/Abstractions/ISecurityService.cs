@@ -1,0 +1,5 @@
+namespace BRAVANIA.Core.Abstractions;
+
+public interface ISecurityService
+{
+}

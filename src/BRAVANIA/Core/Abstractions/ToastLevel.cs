@@ -1,0 +1,8 @@
+namespace BRAVANIA.Core.Abstractions;
+
+public enum ToastLevel
+{
+    Success,
+    Warning,
+    Error,
+}

@@ -1,0 +1,13 @@
+namespace BRAVANIA.Core.Enums;
+
+/// <summary>
+/// Ordered by rising severity.
+/// </summary>
+public enum AlarmLevel
+{
+    Info,
+    Warning,
+    Error,
+    Critical,
+    Fatal,
+}

@@ -1,0 +1,5 @@
+namespace BRAVANIA.Core.Models;
+
+public enum PointCategory
+{
+}

@@ -1,0 +1,5 @@
+namespace BRAVANIA.Equipment.Operation;
+
+public enum OperationMode
+{
+}

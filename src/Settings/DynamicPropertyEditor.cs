@@ -1,0 +1,5 @@
+namespace BRAVANIA.UI.Foundation.Settings;
+
+public class DynamicPropertyEditor
+{
+}
