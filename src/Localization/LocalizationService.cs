@@ -353,9 +353,10 @@ public class LocalizationService : ILocalizationService, ILocalizationEditorServ
             }
 
             var tail = resourceName[(markerIndex + ResourcePathPrefix.Length)..];
-            // The tail ends with the suffix because of the filter above, so this slice cannot go
-            // out of range; "Foo.Resources.Localization.Common.resources" gives category "Common".
-            var category = tail[..^ResourceFileSuffix.Length];
+            // "Foo.Resources.Localization.Common.resources" gives category "Common"; a resource named
+            // just "Foo.Resources.Localization.resources" leaves a tail shorter than the suffix and
+            // no category.
+            var category = tail.Length > ResourceFileSuffix.Length ? tail[..^ResourceFileSuffix.Length] : string.Empty;
             if (string.IsNullOrWhiteSpace(category))
             {
                 continue;
@@ -415,7 +416,7 @@ public class LocalizationService : ILocalizationService, ILocalizationEditorServ
     {
         try
         {
-            var lines = File.ReadAllLines(filePath, Encoding.UTF8);
+            var lines = SplitCsvRows(File.ReadAllText(filePath, Encoding.UTF8));
             // A file with only a header, or empty, registers no category at all, leaving any
             // overrides loaded earlier for that category in place until the store is cleared.
             if (lines.Length < 2)
@@ -451,8 +452,7 @@ public class LocalizationService : ILocalizationService, ILocalizationEditorServ
 
             for (var i = 1; i < lines.Length; i++)
             {
-                // Each line is parsed alone, so a quoted cell holding a line break, which Escape
-                // writes, is split across two rows when read back.
+                // A quoted cell holding a line break, which Escape writes, stays in its row.
                 var values = ParseCsvLine(lines[i]);
                 if (values.Length == 0)
                 {
@@ -800,25 +800,29 @@ public class LocalizationService : ILocalizationService, ILocalizationEditorServ
     }
 
     /// <summary>
-    /// Loads a localization ResourceManager from a registered assembly using the last segment of the category name.
+    /// Loads a localization ResourceManager from a registered assembly using the longest matching dotted tail of the category name.
     /// </summary>
     /// <param name="category">Localization category to resolve.</param>
     /// <param name="assembly">Registered assembly that owns the resource.</param>
     /// <returns>ResourceManager for the category, or null when not found.</returns>
     private ResourceManager? ResolveFromAssembly(string category, Assembly assembly)
     {
-        // Only the last dot segment names the resource, so "Plugins.Contracts.Common" looks up the
-        // "Common" resource; a name with a leading or trailing dot is used whole.
+        // The whole name is tried first, then each part after a dot, longest first, so
+        // "Plugins.Contracts.Common" looks up the "Common" resource and "Plant.Line.Panel" finds
+        // "Line.Panel" from a Localization subfolder; a leading or trailing dot does not split.
         var resourceCategory = category;
-        var lastDot = category.LastIndexOf('.');
-        if (lastDot > 0 && lastDot < category.Length - 1)
+        var resourceNames = assembly.GetManifestResourceNames();
+        bool Matches(string name) => name.EndsWith(ResourcePathPrefix + resourceCategory + ResourceFileSuffix, StringComparison.OrdinalIgnoreCase);
+        var resourceName = resourceNames.FirstOrDefault(Matches);
+        for (var dot = category.IndexOf('.'); resourceName == null && dot >= 0; dot = category.IndexOf('.', dot + 1))
         {
-            resourceCategory = category[(lastDot + 1)..];
+            if (dot > 0 && dot < category.Length - 1)
+            {
+                resourceCategory = category[(dot + 1)..];
+                resourceName = resourceNames.FirstOrDefault(Matches);
+            }
         }
 
-        var resourceSuffix = ResourcePathPrefix + resourceCategory + ResourceFileSuffix;
-        var resourceName = assembly.GetManifestResourceNames()
-            .FirstOrDefault(name => name.EndsWith(resourceSuffix, StringComparison.OrdinalIgnoreCase));
         if (string.IsNullOrWhiteSpace(resourceName))
         {
             _logger?.Warn($"Registered assembly {assembly.GetName().Name} does not contain localization resource {resourceCategory}.");
@@ -1031,6 +1035,50 @@ public class LocalizationService : ILocalizationService, ILocalizationEditorServ
         // comma gives a trailing empty cell.
         result.Add(sb.ToString());
         return result.ToArray();
+    }
+
+    /// <summary>
+    /// Splits CSV text into rows at line breaks outside quoted cells, as ReadAllLines would
+    /// for text without quoted line breaks.
+    /// </summary>
+    /// <param name="text">Whole CSV file text.</param>
+    /// <returns>Raw CSV rows.</returns>
+    private static string[] SplitCsvRows(string text)
+    {
+        var rows = new List<string>();
+        var sb = new StringBuilder();
+        var inQuotes = false;
+
+        for (var i = 0; i < text.Length; i++)
+        {
+            var c = text[i];
+            if ((c == '\r' || c == '\n') && !inQuotes)
+            {
+                if (c == '\r' && i + 1 < text.Length && text[i + 1] == '\n')
+                {
+                    i++;
+                }
+
+                rows.Add(sb.ToString());
+                sb.Clear();
+                continue;
+            }
+
+            // A doubled quote toggles twice, so only real opening and closing quotes count.
+            if (c == '"')
+            {
+                inQuotes = !inQuotes;
+            }
+
+            sb.Append(c);
+        }
+
+        if (sb.Length > 0)
+        {
+            rows.Add(sb.ToString());
+        }
+
+        return rows.ToArray();
     }
 
     /// <summary>

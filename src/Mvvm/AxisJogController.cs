@@ -62,12 +62,18 @@ public sealed class AxisJogController
             await callbacks.StopActiveAsync(_activeKey!).ConfigureAwait(false);
         }
 
-        callbacks.SetStatus(movingStatusText);
-
         // Key is set before JogAsync is called, so a jog that faults or cancels at once still sees
         // itself as active in the observer.
         _activeKey = itemKey;
         var jogTask = axis.JogAsync(signedVelocityMmPerSec, null, null, jogCancellationToken);
+        // An axis that refuses the jog completes the call with false: nothing moves, so the item
+        // does not stay active and no moving status is shown.
+        if (jogTask.IsCompletedSuccessfully && !jogTask.Result)
+        {
+            ClearActive();
+            return false;
+        }
+
         // Not awaited: start returns while motion continues; outcome is reported through the
         // callbacks.
         _activeObserveTask = ObserveContinuousJogAsync(itemKey, jogTask, callbacks, directionLabel);

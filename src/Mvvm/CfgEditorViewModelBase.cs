@@ -59,17 +59,18 @@ public abstract class CfgEditorViewModelBase : SecuredObservableObject
         Func<string>? successLog = null,
         Func<Exception, string>? failureLog = null,
         SaveFailureLogLevel failureLogLevel = SaveFailureLogLevel.Error,
-        CancellationToken cancellationToken = default) =>
-        SaveOperationHelper.RunAsync(
-            persist, successText, failText,
+        CancellationToken cancellationToken = default)
+    {
+        // successText is asked for only once persist has returned, so the dirty flag follows the
+        // real outcome whatever the texts say.
+        var saved = false;
+        return SaveOperationHelper.RunAsync(
+            persist, () => { saved = true; return successText(); }, failText,
             validate: validate,
             statusSink: text =>
             {
                 StatusText = text;
-                // Success is detected by comparing the status text with a fresh successText(); if
-                // a failure or validation message equals that text it is also treated as success,
-                // and successText is called a second time.
-                if (text == successText())
+                if (saved)
                 {
                     ClearDirty();
                     ClearValidationSummary();
@@ -81,6 +82,7 @@ public abstract class CfgEditorViewModelBase : SecuredObservableObject
             failureLog: failureLog,
             failureLogLevel: failureLogLevel,
             cancellationToken: cancellationToken);
+    }
 
     protected Task<bool> RunSaveAsync(
         Func<CancellationToken, Task> persist,
@@ -92,14 +94,16 @@ public abstract class CfgEditorViewModelBase : SecuredObservableObject
         Func<string>? successLog = null,
         Func<Exception, string>? failureLog = null,
         SaveFailureLogLevel failureLogLevel = SaveFailureLogLevel.Error,
-        CancellationToken cancellationToken = default) =>
-        SaveOperationHelper.RunAsync(
-            persist, successText, failText,
+        CancellationToken cancellationToken = default)
+    {
+        var saved = false;
+        return SaveOperationHelper.RunAsync(
+            persist, () => { saved = true; return successText(); }, failText,
             validate: validate,
             statusSink: text =>
             {
                 StatusText = text;
-                if (text == successText())
+                if (saved)
                 {
                     ClearDirty();
                     ClearValidationSummary();
@@ -111,4 +115,5 @@ public abstract class CfgEditorViewModelBase : SecuredObservableObject
             failureLog: failureLog,
             failureLogLevel: failureLogLevel,
             cancellationToken: cancellationToken);
+    }
 }

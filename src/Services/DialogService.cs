@@ -194,6 +194,11 @@ namespace BRAVANIA.UI.Foundation.Services
         /// </summary>
         public int ShowListSelection(string message, string title, IEnumerable<string> items, int selectedIndex = 0)
         {
+            if (IsOffUiThread())
+            {
+                return InvokeOnUiThread(() => ShowListSelection(message, title, items, selectedIndex));
+            }
+
             _logger?.Debug($"[对话框] 列表选择: {title}");
 
             var window = CreateDialogWindow(title, 450, 420);
@@ -240,6 +245,11 @@ namespace BRAVANIA.UI.Foundation.Services
         /// </summary>
         public int[]? ShowMultiSelection(string message, string title, IEnumerable<string> items, IEnumerable<int>? checkedIndices = null)
         {
+            if (IsOffUiThread())
+            {
+                return InvokeOnUiThread(() => ShowMultiSelection(message, title, items, checkedIndices));
+            }
+
             _logger?.Debug($"[对话框] 多选列表: {title}");
 
             var window = CreateDialogWindow(title, 450, 420);
@@ -289,6 +299,11 @@ namespace BRAVANIA.UI.Foundation.Services
         /// </summary>
         public int ShowComboBoxSelection(string message, string title, IEnumerable<string> items, int selectedIndex = 0)
         {
+            if (IsOffUiThread())
+            {
+                return InvokeOnUiThread(() => ShowComboBoxSelection(message, title, items, selectedIndex));
+            }
+
             _logger?.Debug($"[对话框] 下拉选择: {title}");
 
             var window = CreateDialogWindow(title, 400, 170);
@@ -324,6 +339,11 @@ namespace BRAVANIA.UI.Foundation.Services
         /// </summary>
         public DateTime? ShowDatePicker(string message, string title, DateTime? defaultDate = null)
         {
+            if (IsOffUiThread())
+            {
+                return InvokeOnUiThread(() => ShowDatePicker(message, title, defaultDate));
+            }
+
             _logger?.Debug($"[对话框] 日期选择: {title}");
 
             var window = CreateDialogWindow(title, 400, 180);
@@ -349,6 +369,11 @@ namespace BRAVANIA.UI.Foundation.Services
         /// </summary>
         public string? ShowFolderBrowser(string title = "选择文件夹", string? initialPath = null)
         {
+            if (IsOffUiThread())
+            {
+                return InvokeOnUiThread(() => ShowFolderBrowser(title, initialPath));
+            }
+
             title = ResolveTitle(title, "Dialog.SelectFolderTitle", "选择文件夹");
             _logger?.Debug($"[对话框] 文件夹选择: {title}");
 
@@ -416,6 +441,11 @@ namespace BRAVANIA.UI.Foundation.Services
         /// </summary>
         public string[]? ShowOpenFileDialog(string title = "打开文件", string filter = "所有文件|*.*", string? initialPath = null, bool multiSelect = false)
         {
+            if (IsOffUiThread())
+            {
+                return InvokeOnUiThread(() => ShowOpenFileDialog(title, filter, initialPath, multiSelect));
+            }
+
             title = ResolveTitle(title, "Dialog.OpenFileTitle", "打开文件");
             // The filter string goes through the same default-literal check, so only the built-in
             // "all files" filter is localized.
@@ -453,6 +483,11 @@ namespace BRAVANIA.UI.Foundation.Services
         /// </summary>
         public string? ShowSaveFileDialog(string title = "保存文件", string filter = "所有文件|*.*", string? defaultFileName = null, string? initialPath = null)
         {
+            if (IsOffUiThread())
+            {
+                return InvokeOnUiThread(() => ShowSaveFileDialog(title, filter, defaultFileName, initialPath));
+            }
+
             title = ResolveTitle(title, "Dialog.SaveFileTitle", "保存文件");
             filter = ResolveTitle(filter, "Dialog.AllFilesFilter", "所有文件|*.*");
             _logger?.Debug($"[对话框] 文件保存: {title}");
@@ -477,6 +512,11 @@ namespace BRAVANIA.UI.Foundation.Services
         /// </summary>
         public int ShowFilterableList(string message, string title, IEnumerable<string> items, int selectedIndex = 0)
         {
+            if (IsOffUiThread())
+            {
+                return InvokeOnUiThread(() => ShowFilterableList(message, title, items, selectedIndex));
+            }
+
             _logger?.Debug($"[对话框] 可筛选列表: {title}");
 
             var window = CreateDialogWindow(title, 450, 470);
@@ -572,6 +612,16 @@ namespace BRAVANIA.UI.Foundation.Services
             return window.ShowDialog() == true && listBox.SelectedItem != null
                 ? itemList.IndexOf(listBox.SelectedItem.ToString()!)
                 : -1;
+        }
+
+        /// <summary>
+        /// True when a running application's dispatcher belongs to another thread. Dialogs built
+        /// without InvokeOnUiThread then call themselves again through it.
+        /// </summary>
+        private static bool IsOffUiThread()
+        {
+            var dispatcher = Application.Current?.Dispatcher;
+            return dispatcher != null && !dispatcher.CheckAccess();
         }
 
         private T InvokeOnUiThread<T>(Func<T> action)

@@ -131,6 +131,8 @@ public sealed class LocalizationServiceTests : IDisposable
         Assert.Equal("启动", _service.GetText("Station.Start"));
         Assert.Equal("启动", _service.GetText("Plant.Station.Start"));
         Assert.Equal("启动", _service.GetText("Lab.Station.Start"));
+        Assert.Equal("Line panel", _service.GetText("Line.Panel.Title"));
+        Assert.Equal("Line panel", _service.GetText("Plant.Line.Panel.Title"));
     }
 
     [Fact]
@@ -152,9 +154,9 @@ public sealed class LocalizationServiceTests : IDisposable
 
         var categories = _service.GetCategories();
 
-        Assert.Equal(new[] { "Station", "Axis" }, categories.Select(item => item.Category));
-        Assert.Equal(new[] { true, false }, categories.Select(item => item.HasBaseResource));
-        Assert.Equal(new[] { false, true }, categories.Select(item => item.HasOverrides));
+        Assert.Equal(new[] { "Line.Panel", "Station", "Axis" }, categories.Select(item => item.Category));
+        Assert.Equal(new[] { true, true, false }, categories.Select(item => item.HasBaseResource));
+        Assert.Equal(new[] { false, false, true }, categories.Select(item => item.HasOverrides));
     }
 
     [Fact]
@@ -189,6 +191,13 @@ public sealed class LocalizationServiceTests : IDisposable
         Assert.Single(_changes);
         _service.SetLanguage(Language.en_US);
         Assert.Equal("Run", _service.GetText("Station.Start"));
+
+        entries.Single(item => item.Key == "Door").SetValue(Language.en_US, "Door open,\r\nkeep clear");
+        _service.SaveEntries("Station", entries);
+        _service.ReloadOverrides();
+
+        Assert.Equal("Door open,\r\nkeep clear", _service.GetText("Station.Door"));
+        Assert.Equal(new[] { "Door", "Start" }, _service.GetEntries("Station").Select(item => item.Key));
     }
 
     [Fact]

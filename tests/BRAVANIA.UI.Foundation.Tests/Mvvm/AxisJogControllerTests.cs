@@ -13,9 +13,15 @@ public class AxisJogControllerTests
         public int StopCount { get; private set; }
         public Exception? StopFailure { get; set; }
         public bool MoveResult { get; set; } = true;
+        public bool RefuseJog { get; set; }
 
         public Task<bool> JogAsync(double velocity, double? acceleration = null, double? deceleration = null, CancellationToken ct = default)
         {
+            if (RefuseJog)
+            {
+                return Task.FromResult(false);
+            }
+
             var jog = new TaskCompletionSource<bool>();
             ct.Register(() => jog.TrySetCanceled(ct));
             Jogs.Add((velocity, jog));
@@ -129,6 +135,16 @@ public class AxisJogControllerTests
 
         Assert.Equal(new[] { "failed X+ drive fault" }, _events);
         Assert.Same(_itemY, _controller.ActiveKey);
+    }
+
+    [Fact]
+    public async Task RefusedJogLeavesTheItemIdle()
+    {
+        _axis.RefuseJog = true;
+
+        Assert.False(await _controller.StartContinuousAsync(_itemX, _axis, 5, CancellationToken.None, Callbacks(), "Moving", "X+"));
+        Assert.False(_controller.HasActiveJog);
+        Assert.Empty(_events);
     }
 
     [Fact]
