@@ -13,7 +13,6 @@ using Microsoft.Win32;
 using BRAVANIA.Core.Abstractions;
 using BRAVANIA.UI.Foundation.Automation;
 using BRAVANIA.UI.Foundation.Localization;
-using MsgBoxIcon = BRAVANIA.Core.Abstractions.DialogIcon;
 using TextAlignment = System.Windows.TextAlignment;
 
 namespace BRAVANIA.UI.Foundation.Services
@@ -63,7 +62,7 @@ namespace BRAVANIA.UI.Foundation.Services
                 message,
                 title,
                 DialogButtons.Ok,
-                MsgBoxIcon.Information));
+                DialogIcon.Information));
         }
 
         /// <summary>
@@ -77,7 +76,7 @@ namespace BRAVANIA.UI.Foundation.Services
                 message,
                 title,
                 DialogButtons.Ok,
-                MsgBoxIcon.Warning));
+                DialogIcon.Warning));
         }
 
         /// <summary>
@@ -91,7 +90,7 @@ namespace BRAVANIA.UI.Foundation.Services
                 message,
                 title,
                 DialogButtons.Ok,
-                MsgBoxIcon.Error));
+                DialogIcon.Error));
         }
 
         /// <summary>
@@ -106,7 +105,7 @@ namespace BRAVANIA.UI.Foundation.Services
                 message,
                 title,
                 DialogButtons.OkCancel,
-                MsgBoxIcon.Question)) == DialogResult.Ok;
+                DialogIcon.Question)) == DialogResult.Ok;
         }
 
         /// <summary>
@@ -121,7 +120,7 @@ namespace BRAVANIA.UI.Foundation.Services
                 message,
                 title,
                 DialogButtons.YesNoCancel,
-                MsgBoxIcon.Question));
+                DialogIcon.Question));
         }
 
         /// <summary>
@@ -736,7 +735,7 @@ namespace BRAVANIA.UI.Foundation.Services
             string message,
             string title,
             DialogButtons buttons,
-            MsgBoxIcon icon,
+            DialogIcon icon,
             TimeSpan? timeout = null,
             CancellationToken cancellationToken = default)
         {
@@ -758,7 +757,7 @@ namespace BRAVANIA.UI.Foundation.Services
 
             // With no icon the message takes the only column. Otherwise the badge gets an
             // auto-sized first column.
-            if (icon == MsgBoxIcon.None)
+            if (icon == DialogIcon.None)
             {
                 grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
             }
@@ -787,7 +786,7 @@ namespace BRAVANIA.UI.Foundation.Services
             };
 
             Grid.SetRow(messageViewer, 0);
-            Grid.SetColumn(messageViewer, icon == MsgBoxIcon.None ? 0 : 1);
+            Grid.SetColumn(messageViewer, icon == DialogIcon.None ? 0 : 1);
             grid.Children.Add(messageViewer);
 
             var buttonPanel = CreateMessageButtonPanel(window, buttons, icon, dialogResult =>
@@ -881,7 +880,7 @@ namespace BRAVANIA.UI.Foundation.Services
         private StackPanel CreateMessageButtonPanel(
             Window window,
             DialogButtons buttons,
-            MsgBoxIcon icon,
+            DialogIcon icon,
             Action<DialogResult> setResult)
         {
             var panel = new StackPanel
@@ -1022,7 +1021,7 @@ namespace BRAVANIA.UI.Foundation.Services
             return button;
         }
 
-        private static FrameworkElement CreateDialogIconBadge(MsgBoxIcon icon)
+        private static FrameworkElement CreateDialogIconBadge(DialogIcon icon)
         {
             // The badge square matches the 44-unit chrome height.
             var badge = new Border
@@ -1292,11 +1291,11 @@ namespace BRAVANIA.UI.Foundation.Services
             return owner is null ? dialog.ShowDialog() : dialog.ShowDialog(owner);
         }
 
-        private static string GetPrimaryButtonStyleKey(MsgBoxIcon icon)
+        private static string GetPrimaryButtonStyleKey(DialogIcon icon)
         {
             // Error boxes give their default button the danger style. Every other icon uses the
             // normal primary style.
-            return icon == MsgBoxIcon.Error ? "BRAVANIAButton.Danger" : "BRAVANIAButton";
+            return icon == DialogIcon.Error ? "BRAVANIAButton.Danger" : "BRAVANIAButton";
         }
 
         /// <summary>
@@ -1313,52 +1312,52 @@ namespace BRAVANIA.UI.Foundation.Services
             };
         }
 
-        private static string GetIconKey(MsgBoxIcon icon)
+        private static string GetIconKey(DialogIcon icon)
         {
             // Warning and Error share a glyph and differ only in the brushes below. Question and
             // Information share brushes.
             return icon switch
             {
-                MsgBoxIcon.Information => "Info",
-                MsgBoxIcon.Warning => "Alarm",
-                MsgBoxIcon.Error => "Alarm",
-                MsgBoxIcon.Question => "Help",
+                DialogIcon.Information => "Info",
+                DialogIcon.Warning => "Alarm",
+                DialogIcon.Error => "Alarm",
+                DialogIcon.Question => "Help",
                 _ => "Info"
             };
         }
 
-        private static string GetIconBackgroundKey(MsgBoxIcon icon)
+        private static string GetIconBackgroundKey(DialogIcon icon)
         {
             return icon switch
             {
-                MsgBoxIcon.Information => "Brush.State.Info.Bg",
-                MsgBoxIcon.Warning => "Brush.State.Warning.Bg",
-                MsgBoxIcon.Error => "Brush.State.Danger.Bg",
-                MsgBoxIcon.Question => "Brush.State.Info.Bg",
+                DialogIcon.Information => "Brush.State.Info.Bg",
+                DialogIcon.Warning => "Brush.State.Warning.Bg",
+                DialogIcon.Error => "Brush.State.Danger.Bg",
+                DialogIcon.Question => "Brush.State.Info.Bg",
                 _ => "Brush.Bg.CardInner"
             };
         }
 
-        private static string GetIconBorderKey(MsgBoxIcon icon)
+        private static string GetIconBorderKey(DialogIcon icon)
         {
             return icon switch
             {
-                MsgBoxIcon.Information => "Brush.State.Info.Border",
-                MsgBoxIcon.Warning => "Brush.State.Warning.Border",
-                MsgBoxIcon.Error => "Brush.State.Danger.Border",
-                MsgBoxIcon.Question => "Brush.State.Info.Border",
+                DialogIcon.Information => "Brush.State.Info.Border",
+                DialogIcon.Warning => "Brush.State.Warning.Border",
+                DialogIcon.Error => "Brush.State.Danger.Border",
+                DialogIcon.Question => "Brush.State.Info.Border",
                 _ => "Brush.Border.Normal"
             };
         }
 
-        private static string GetIconForegroundKey(MsgBoxIcon icon)
+        private static string GetIconForegroundKey(DialogIcon icon)
         {
             return icon switch
             {
-                MsgBoxIcon.Information => "Brush.State.Info",
-                MsgBoxIcon.Warning => "Brush.State.Warning",
-                MsgBoxIcon.Error => "Brush.State.Danger",
-                MsgBoxIcon.Question => "Brush.State.Info",
+                DialogIcon.Information => "Brush.State.Info",
+                DialogIcon.Warning => "Brush.State.Warning",
+                DialogIcon.Error => "Brush.State.Danger",
+                DialogIcon.Question => "Brush.State.Info",
                 _ => "Brush.Text.Primary"
             };
         }
