@@ -13,7 +13,6 @@ using Microsoft.Win32;
 using BRAVANIA.Core.Abstractions;
 using BRAVANIA.UI.Foundation.Automation;
 using BRAVANIA.UI.Foundation.Localization;
-using TextAlignment = System.Windows.TextAlignment;
 
 namespace BRAVANIA.UI.Foundation.Services
 {
