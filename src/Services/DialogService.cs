@@ -1317,11 +1317,11 @@ namespace BRAVANIA.UI.Foundation.Services
             // Information share brushes.
             return icon switch
             {
-                DialogIcon.Information => "Info",
-                DialogIcon.Warning => "Alarm",
-                DialogIcon.Error => "Alarm",
-                DialogIcon.Question => "Help",
-                _ => "Info"
+                DialogIcon.Information => IconKeys.Info,
+                DialogIcon.Warning => IconKeys.Alarm,
+                DialogIcon.Error => IconKeys.Alarm,
+                DialogIcon.Question => IconKeys.Help,
+                _ => IconKeys.Info
             };
         }
 
