@@ -56,7 +56,7 @@ public sealed class EqpStateToBrushConverter : IValueConverter
     {
         // Returns the fallback when Application.Current is null, for example in a designer or test
         // host, or when the resource is not a Brush.
-        return System.Windows.Application.Current?.TryFindResource(resourceKey) as Brush ?? fallback;
+        return Application.Current?.TryFindResource(resourceKey) as Brush ?? fallback;
     }
 
     private static Brush CreateFrozen(Color color)

@@ -15,7 +15,7 @@ public abstract class CfgEditorViewModelBase : SecuredObservableObject
     private string _statusText = string.Empty;
 
     protected CfgEditorViewModelBase(
-        BRAVANIA.Core.Abstractions.ISecurityService? securityService = null,
+        ISecurityService? securityService = null,
         ISecurityAuditService? auditService = null,
         IMessageDialogService? messageDialogService = null)
         : base(securityService, auditService, messageDialogService)
