@@ -36,8 +36,7 @@ public static class DwmWindowCorners
             var handle = new WindowInteropHelper(window).Handle;
             if (handle == IntPtr.Zero)
             {
-                // The handle is not created yet (as the comment says); in this case nothing is
-                // applied.
+                // The handle is not created yet, so nothing is applied.
                 return; // 窗口句柄尚未创建。
             }
 
